@@ -1,0 +1,7 @@
+public enum BookType
+{
+	kBlack,
+	kBlue,
+	kGreen,
+	kOrange
+}

@@ -1,0 +1,6 @@
+public enum BossType
+{
+	kBossOne,
+	kBossTwo,
+	kBossThree
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CharacterEditor : MonoBehaviour
+{
+	public Material[] mats;
+	public Texture[] tatooTextures;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class EnemyEatTransform : MonoBehaviour
+{
+	public void SetPickUpPosition(Transform t)
+	{
+		transform.parent = t;
+		transform.localPosition = Vector3.zero;
+	}
+}

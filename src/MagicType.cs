@@ -1,0 +1,7 @@
+public enum MagicType
+{
+	kLightening,
+	kInvincibility,
+	kIceBall,
+	kFireball
+}

@@ -1,0 +1,7 @@
+public class RunTimeQuest : MiniQuest
+{
+	public void CompleteActionQuest()
+	{
+		CompleteMiniQuest();
+	}
+}
