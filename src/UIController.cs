@@ -652,6 +652,8 @@ public class UIController : MonoBehaviour
 	public void HideMessageText()
 	{
 		msgText.gameObject.SetActive(false);
+		// Cleared so that the same message, shown again later, fades back in.
+		msgText.text = string.Empty;
 	}	
 	
 	public void FadeOutMessageText()

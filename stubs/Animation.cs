@@ -5,11 +5,8 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
-		Once = 1,
 		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
+		PingPong = 4
 	}
 
 	public class AnimationEvent
@@ -67,20 +64,9 @@ namespace UnityEngine
 			}
 		}
 
-		// Triggers act at once here, so none is ever pending.
-		public void ResetTrigger(string name)
-		{
-		}
-
 		public void SetFloat(string name, float value)
 		{
 			floats[name] = value;
-		}
-
-		public float GetFloat(string name)
-		{
-			float value;
-			return floats.TryGetValue(name, out value) ? value : 0f;
 		}
 
 		public void SetBool(string name, bool value)
@@ -185,11 +171,6 @@ namespace UnityEngine
 		public AnimationState this[string name]
 		{
 			get { return states.Find(s => s.name == name); }
-		}
-
-		public bool isPlaying
-		{
-			get { return playing != null && (playing.wrapMode == WrapMode.Loop || playing.time < playing.length); }
 		}
 
 		public void AddClip(AnimationClip clip, string newName)

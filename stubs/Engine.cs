@@ -55,7 +55,6 @@ namespace UnityEngine
 		{
 			frame++;
 			Time.realNow += seconds;
-			Time.frameUnscaled = seconds;
 			Time.frameDelta = seconds * Time.timeScale;
 			Time.now += Time.frameDelta;
 			RunStarts();
@@ -114,7 +113,6 @@ namespace UnityEngine
 				Time.Reset();
 				LayerMask.Reset();
 				Random.Reset();
-				QualitySettings.Reset();
 				DG.Tweening.DOTween.KillAll();
 				Physics.Reset();
 			}
@@ -175,7 +173,7 @@ namespace UnityEngine
 		static void LoadSceneNow(string name)
 		{
 			Action build = scenes[name];
-			DestroyRoots(go => !go.isPrefab && !go.keepOnLoad);
+			DestroyRoots(go => !go.isPrefab);
 			activeScene = name;
 			build();
 		}

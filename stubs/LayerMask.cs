@@ -36,11 +36,6 @@ namespace UnityEngine
 			return System.Array.IndexOf(names, layerName);
 		}
 
-		public static string LayerToName(int layer)
-		{
-			return names[layer] ?? string.Empty;
-		}
-
 		public static int GetMask(params string[] layerNames)
 		{
 			int m = 0;

@@ -6,14 +6,9 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16
+		LinuxPlayer = 13
 	}
 
 	public static class Application
@@ -31,16 +26,6 @@ namespace UnityEngine
 		public static int GetQualityLevel()
 		{
 			return level;
-		}
-
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
-		{
-			level = Mathf.Clamp(index, 0, levels.Length - 1);
-		}
-
-		internal static void Reset()
-		{
-			level = levels.Length - 1;
 		}
 	}
 

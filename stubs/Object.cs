@@ -58,12 +58,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject ?? ((Component)target).gameObject;
-			go.transform.root.gameObject.keepOnLoad = true;
-		}
-
 		public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
 		{
 			List<T> found = new List<T>();
@@ -215,11 +209,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true;
 		internal bool isPrefab;
-		internal bool keepOnLoad;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
@@ -403,16 +392,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			return gameObject.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			return gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName, object value = null)
-		{
-			gameObject.SendMessage(methodName, value);
 		}
 	}
 

@@ -17,13 +17,6 @@ namespace UnityEngine
 		}
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-		public override string ToString()
-		{
-			return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
 	}
 
 	public class Shader : Object
@@ -57,19 +50,10 @@ namespace UnityEngine
 	{
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
 
 		public Material(Shader shader)
 		{
 			this.shader = shader;
-		}
-
-		public Material(Material source)
-		{
-			name = source.name;
-			shader = source.shader;
-			mainTexture = source.mainTexture;
-			color = source.color;
 		}
 	}
 
@@ -90,10 +74,6 @@ namespace UnityEngine
 				materials[0] = value;
 			}
 		}
-	}
-
-	public class MeshRenderer : Renderer
-	{
 	}
 
 	public class SkinnedMeshRenderer : Renderer

@@ -7,13 +7,11 @@ namespace UnityEngine
 		internal static double now;
 		internal static double realNow;
 		internal static float frameDelta;
-		internal static float frameUnscaled;
 		internal static bool inFixedStep;
 
 		public static float time { get { return (float)now; } }
 		public static float realtimeSinceStartup { get { return (float)realNow; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
-		public static float unscaledDeltaTime { get { return frameUnscaled; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 
@@ -22,7 +20,6 @@ namespace UnityEngine
 			now = 0;
 			realNow = 0;
 			frameDelta = 0f;
-			frameUnscaled = 0f;
 			inFixedStep = false;
 			fixedDeltaTime = 0.02f;
 			timeScale = 1f;

@@ -86,13 +86,6 @@ namespace UnityEngine
 			get { return parentT != null ? parentT.root : this; }
 		}
 
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);

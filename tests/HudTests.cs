@@ -16,6 +16,13 @@ public class HudTests
 		water.DecrementSliderValue(water.value - 0.3001f);
 		Play.Do("wait 1");
 		Assert.Equal("Your Leopard is getting thirsty!", Play.UI.msgText.text);
+		// Once it has faded out, the same warning shows again the next time.
+		Play.Do("wait 4");
+		Play.Do("call UI RefillWater");
+		water.DecrementSliderValue(water.value - 0.2999f);
+		Play.Do("wait 1");
+		Assert.Equal("Your Leopard is getting thirsty!", Play.UI.msgText.text);
+		Assert.Equal(1f, Play.UI.msgText.color.a);
 
 		hunger.DecrementSliderValue(hunger.value - 0.0001f);
 		Play.Do("wait 1");
@@ -43,12 +50,7 @@ public class HudTests
 	{
 		Play.Start();
 		Play.UI.hungerSlider.DecrementSliderValue(0.5f);
-		Enemy deer = Play.Find<Enemy>("Enemy2");
-		Play.Put(0, 118);
-		Play.Do("call Player Attack");
-		Play.Do("wait 1");
-		Play.Do("call Player Attack");
-		Play.Do("frames 3");
+		Play.KillFrom(118);
 		Assert.True(Play.Shown(Play.UI.eatButton));
 
 		Play.Do("call UI EnemyEatPressed");
@@ -64,11 +66,7 @@ public class HudTests
 	{
 		Play.Start();
 		Enemy deer = Play.Find<Enemy>("Enemy2");
-		Play.Put(0, 118);
-		Play.Do("call Player Attack");
-		Play.Do("wait 1");
-		Play.Do("call Player Attack");
-		Play.Do("wait 1");
+		Play.KillFrom(118);
 		Play.Do("call UI PickUpPressed");
 		Assert.Equal(Play.Player.foodPickupLocation, deer.transform.parent);
 		Assert.True(Play.Shown(Play.UI.dropButton));

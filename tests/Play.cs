@@ -45,6 +45,16 @@ static class Play
 		Do("frames 3");
 	}
 
+	// Two attacks of 20 kill an enemy of 40 standing just ahead.
+	public static void KillFrom(float z)
+	{
+		Put(0, z);
+		Do("call Player Attack");
+		Do("wait 1");
+		Do("call Player Attack");
+		Do("frames 3");
+	}
+
 	public static bool Shown(Component c)
 	{
 		return c.gameObject.activeInHierarchy;

@@ -58,36 +58,27 @@ public class PlayerTests
 		Play.Start();
 		Enemy near = Play.Find<Enemy>("Enemy1");
 		Enemy far = Play.Find<Enemy>("Enemy2");
-		Play.Put(0, 97);
+		Play.Put(0, 98);
 		Play.Do("call Player Attack");
 		Assert.Equal(20, near.health);
 		Assert.Equal(40, far.health);
+		Assert.Equal(Constants.EnemyState.provoked, near.State);
+		Assert.True(Play.Shown(Play.UI.callButton));
 		Assert.Equal(1, Controller.GetAttackClipIndex());
+
 		Play.Do("wait 1");
 		Play.Do("call Player Attack");
 		Assert.Equal(0, Controller.GetAttackClipIndex());
 		Assert.Equal(Constants.EnemyState.kEnemyDead, near.State);
-	}
-
-	[Fact]
-	public void EnemyDiesOnceAtZeroAndBecomesFood()
-	{
-		Play.Start();
-		Enemy guard = Play.Find<Enemy>("Enemy1");
-		Play.Put(0, 98);
-		Play.Do("call Player Attack");
-		Assert.Equal(Constants.EnemyState.provoked, guard.State);
-		Assert.True(Play.Shown(Play.UI.callButton));
-		Assert.Equal(0, Controller.GetCurrency());
-
-		Play.Do("wait 1");
-		Play.Do("call Player Attack");
-		Play.Do("wait 1");
-		Play.Do("call Player Attack");
-		Assert.Equal(0, guard.health);
 		Assert.Equal(100, Controller.GetCurrency());
-		Assert.Equal("EatEnemy", guard.tag);
+		Assert.Equal("EatEnemy", near.tag);
 		Assert.False(Play.Shown(Play.UI.callButton));
+
+		// A dead enemy takes no more damage and gives its points once.
+		Play.Do("wait 1");
+		Play.Do("call Player Attack");
+		Assert.Equal(0, near.health);
+		Assert.Equal(100, Controller.GetCurrency());
 		Assert.True(Play.Shown(Play.UI.eatButton));
 	}
 
