@@ -136,8 +136,8 @@ public static class Program
 		{
 			s += "popup: \"" + popup.messageText.text.Replace("\n", " ") + "\"\n";
 		}
-		s += "saved: points " + Controller.GetCurrency() + " (total " + Controller.GetTotalCurrency() + ", level " + Controller.GetLevel() + "); upgrades " +
-			Controller.GetStrengthPoints() + "/" + Controller.GetAttackPoints() + "/" + Controller.GetStaminaPoints() + "; charges " +
+		s += "saved: points " + Controller.GetCurrency() + " (total " + Controller.GetTotalCurrency() + ", level " + Controller.GetLevel() + "); strength/attack/stamina " +
+			Controller.GetStrengthPoints() + "/" + Controller.GetAttackPoints() + "/" + Controller.GetStaminaPoints() + "; invincibility/ice ball/fireball/lightening charges " +
 			Controller.GetInvincibilites() + "/" + Controller.GetIceBalls() + "/" + Controller.GetFireballs() + "/" + Controller.GetLightenings() + "; books " +
 			string.Join(",", Enum.GetValues(typeof(BookType)).Cast<BookType>().Where(Controller.IsBookUnlocked)) + "; family " +
 			string.Join(",", Enumerable.Range(1, 4).Where(Controller.IsFamilyMemberUnlocked).Select(n => n + (Controller.IsFamilyFriend(n) ? " friend" : ""))) +

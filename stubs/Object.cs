@@ -113,10 +113,6 @@ namespace UnityEngine
 			go.tag = source.tag;
 			go.layer = source.layer;
 			go.active = source.active;
-			if (source.transform is RectTransform)
-			{
-				go.AddComponent<RectTransform>();
-			}
 			Transform t = go.transform;
 			t.localPosition = source.transform.localPosition;
 			t.localRotation = source.transform.localRotation;
@@ -219,7 +215,7 @@ namespace UnityEngine
 			Engine.objects.Add(this);
 		}
 
-		public Transform transform { get; private set; }
+		public Transform transform { get; }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 		public bool activeSelf { get { return active; } }
@@ -261,17 +257,6 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
-			if (componentType == typeof(RectTransform))
-			{
-				if (!(transform is RectTransform))
-				{
-					RectTransform rect = new RectTransform();
-					transform.MoveTo(rect);
-					components[0] = rect;
-					transform = rect;
-				}
-				return transform;
-			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.gameObject = this;
 			components.Add(c);

@@ -132,34 +132,10 @@ namespace UnityEngine
 		{
 			return new Vector3(a.x / b.x, a.y / b.y, a.z / b.z);
 		}
-
-		// Hands this transform's place in the hierarchy to a replacement (a RectTransform).
-		internal void MoveTo(Transform other)
-		{
-			other.gameObject = gameObject;
-			other.localPosition = localPosition;
-			other.localRotation = localRotation;
-			other.localScale = localScale;
-			other.parentT = parentT;
-			if (parentT != null)
-			{
-				parentT.children[parentT.children.IndexOf(this)] = other;
-			}
-			foreach (Transform child in children)
-			{
-				child.parentT = other;
-				other.children.Add(child);
-			}
-			children.Clear();
-			parentT = null;
-			destroyed = true;
-		}
 	}
 
+	// Only named by the UI's fields; no object here has one.
 	public sealed class RectTransform : Transform
 	{
-		internal RectTransform()
-		{
-		}
 	}
 }
