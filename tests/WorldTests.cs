@@ -81,6 +81,7 @@ public class WorldTests
 		Play.Do("wait 5");
 		Assert.Equal(6, Controller.GetStoryNumber());
 		Assert.True(Play.Player.IsCub);
+		Assert.Equal(0.75f, Play.Player.model.transform.localScale.x);
 		Assert.Empty(Play.Player.familyMembers);
 
 		PlayerPrefs.SetInt("StoryNumber", 7);
