@@ -5,8 +5,7 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Loop = 2,
-		PingPong = 4
+		Loop = 2
 	}
 
 	public class AnimationEvent
@@ -115,7 +114,7 @@ namespace UnityEngine
 			{
 				return;
 			}
-			bool loops = (clip.wrapMode == WrapMode.Loop || clip.wrapMode == WrapMode.PingPong) && clip.length > 0f;
+			bool loops = clip.wrapMode == WrapMode.Loop && clip.length > 0f;
 			List<AnimationEvent> events = new List<AnimationEvent>(clip.events);
 			events.Sort((x, y) => x.time.CompareTo(y.time));
 			float end = time + dt;

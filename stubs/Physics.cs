@@ -19,8 +19,7 @@ namespace UnityEngine
 	public enum ForceMode
 	{
 		Force = 0,
-		Impulse = 1,
-		Acceleration = 5
+		Impulse = 1
 	}
 
 	public class Rigidbody : Component
@@ -33,21 +32,7 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
-			switch (mode)
-			{
-				case ForceMode.Force:
-					velocity += force / mass * Time.fixedDeltaTime;
-					break;
-				case ForceMode.Acceleration:
-					velocity += force * Time.fixedDeltaTime;
-					break;
-				case ForceMode.Impulse:
-					velocity += force / mass;
-					break;
-				default:
-					velocity += force;
-					break;
-			}
+			velocity += mode == ForceMode.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
 		}
 	}
 
