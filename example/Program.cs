@@ -115,7 +115,9 @@ public static class Program
 		}
 		else if (go.GetComponent<InputField>())
 		{
+			// Typing ends the edit.
 			go.GetComponent<InputField>().text = value;
+			go.GetComponent<InputField>().onEndEdit.Invoke(value);
 		}
 		else
 		{

@@ -159,6 +159,9 @@ public static class Scene
 		ui.bossData = Avatars<BossAvatarData, BossAvatar>("BossAvatar", 3, root, (a, i) => new BossAvatarData { avatar = a, type = (BossType)(i - 1), name = "Boss " + i });
 		ui.superBossData = Avatars<BossAvatarData, BossAvatar>("SuperBossAvatar", 1, root, (a, i) => new BossAvatarData { avatar = a, type = BossType.kBossOne, name = "Super Boss" });
 		Fill(ui, root.transform, true);
+		ui.musicSlider.onValueChanged.AddListener(value => ui.MusicValueChanged());
+		ui.sfxSlider.onValueChanged.AddListener(value => ui.SFXValueChanged());
+		ui.nameField.onEndEdit.AddListener(ui.OnEndEditName);
 		ui.upgradeSource.clip = Sound("Upgrade");
 		ui.gameMenuStaminaSlider.fillAmount = 1;
 		ui.gameOverItems.SetActive(false);
@@ -331,6 +334,7 @@ public static class Scene
 		family.familyPrefab = leopard.AddComponent<FamilyMember>();
 		family.familyPrefab.model = leopardModel;
 		family.familyPrefab.mapIcon = Obj("MapIcon", leopard.transform);
+		leopard.AddComponent<MiniQuest>().title = "Befriend a leopard";
 
 		family.cubPrefab = Engine.NewPrefab("Cub");
 		GameObject cubModel = Obj("CubModel", family.cubPrefab.transform);
@@ -377,7 +381,8 @@ public static class Scene
 	static void BuildWorld(KTPlayer player)
 	{
 		Box(Obj("Terrain", null, 0, -0.5f, 100, "Terrain", 8), Vector3.zero, new Vector3(200, 1, 400), false);
-		GameObject water = Obj("Water", null, 0, -0.5f, 130, "Water", 8);
+		// The water's top stands a little above the ground, so leaving it drops the player back onto the terrain.
+		GameObject water = Obj("Water", null, 0, -0.4f, 130, "Water", 8);
 		Box(water, Vector3.zero, new Vector3(10, 1, 10), false);
 		water.AddComponent<Water>().ripples = Obj("Ripples", water.transform);
 		water.GetComponent<Water>().ripples.SetActive(false);

@@ -220,7 +220,8 @@ namespace UnityEngine
 						has = true;
 					}
 				}
-				// It comes to rest on the highest top it would pass down through.
+				// It comes to rest on the highest top it would pass down through, and steps up onto a
+				// top a little above its bottom, as a capsule rides over a low ledge.
 				float floor = float.NegativeInfinity;
 				for (int i = 0; has && i < colliders.Count; i++)
 				{
@@ -233,7 +234,7 @@ namespace UnityEngine
 					float top = b.max.y;
 					bool over = min.x + move.x < b.max.x && max.x + move.x > b.min.x
 						&& min.z + move.z < b.max.z && max.z + move.z > b.min.z;
-					if (over && min.y >= top - 0.001f && min.y + move.y < top && top > floor)
+					if (over && min.y >= top - 0.2f && min.y + move.y < top && top > floor)
 					{
 						floor = top;
 					}

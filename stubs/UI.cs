@@ -1,5 +1,29 @@
-// Stands in for Unity UI (UnityEngine.UI): widgets keep their values; nothing is drawn or clicked.
+// Stands in for Unity UI (UnityEngine.UI): widgets keep their values and raise their change events;
+// nothing is drawn or clicked. UnityEvent (UnityEngine.Events) is the event the widgets raise.
+using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+	public class UnityEvent<T0>
+	{
+		readonly List<Action<T0>> listeners = new List<Action<T0>>();
+
+		public void AddListener(Action<T0> call)
+		{
+			listeners.Add(call);
+		}
+
+		public void Invoke(T0 arg)
+		{
+			foreach (Action<T0> call in listeners.ToArray())
+			{
+				call(arg);
+			}
+		}
+	}
+}
 
 namespace UnityEngine.UI
 {
@@ -48,15 +72,26 @@ namespace UnityEngine.UI
 		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1f;
 
+		public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
+
 		public float value
 		{
 			get { return current; }
-			set { current = Mathf.Clamp(value, minValue, maxValue); }
+			set
+			{
+				float next = Mathf.Clamp(value, minValue, maxValue);
+				if (next != current)
+				{
+					current = next;
+					onValueChanged.Invoke(next);
+				}
+			}
 		}
 	}
 
 	public class InputField : Selectable
 	{
 		public string text { get; set; } = string.Empty;
+		public UnityEvent<string> onEndEdit { get; } = new UnityEvent<string>();
 	}
 }

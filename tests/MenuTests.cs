@@ -29,8 +29,8 @@ public class MenuTests
 	public void Job02_RenameSavesANameAndIgnoresAnEmptyOne()
 	{
 		Play.Start();
-		Play.Do("call UI OnEndEditName Rex");
-		Play.UI.OnEndEditName("");
+		Play.Do("set nameField Rex");
+		Play.Do("set nameField");
 		Assert.Equal("Rex", Controller.GetUserName());
 	}
 
@@ -87,17 +87,20 @@ public class MenuTests
 	{
 		Play.Start();
 		Play.Do("set musicSlider 0.5");
-		Play.Do("call UI MusicValueChanged");
 		Play.Do("set sfxSlider 0.3");
-		Play.Do("call UI SFXValueChanged");
 		Assert.Equal("50 %", Play.UI.musicText.text);
 		Assert.Equal("30 %", Play.UI.sfxText.text);
+		Assert.Equal(0.5f, Play.Game.soundManager.musicSource.volume);
 
 		Play.Do("call UI PersistSoundValues");
 		Assert.Equal(0.3f, Controller.GetSFXValue());
 		Assert.Equal(0.5f, Controller.GetMusicValue());
-		Assert.Equal(0.5f, Play.Game.soundManager.musicSource.volume);
 		Assert.Contains(Play.Player.GetComponents<AudioSource>(), source => source.volume == 0.3f);
+
+		Play.Do("call GameController RestartGame");
+		Play.Do("frames 2");
+		Assert.Equal("50 %", Play.UI.musicText.text);
+		Assert.Equal("30 %", Play.UI.sfxText.text);
 	}
 
 	[Fact]

@@ -50,6 +50,16 @@ public class PlayerTests
 		Play.Do("call Player Jump");
 		Play.Do("frames 10");
 		Assert.True(Y > 0.1f);
+
+		// Out of the lake and back on the ground, it jumps again.
+		Play.Put(0, 133);
+		Play.Do("move 0 5");
+		Play.Do("wait 1");
+		Play.Do("move 0 0");
+		Play.Do("wait 1");
+		Play.Do("call Player Jump");
+		Play.Do("frames 10");
+		Assert.True(Y > 0.1f);
 	}
 
 	[Fact]

@@ -66,6 +66,7 @@ public class WorldTests
 		Assert.True(Controller.IsFamilyFriend(1));
 		Assert.Contains(wild, Play.Player.familyMembers);
 		Assert.True(Play.Shown(Play.UI.familyUI[0]));
+		Assert.Equal("Befriend a leopard complete", Play.UI.instructionsText.text);
 		Assert.True(Play.UI.gameUIObj.activeSelf);
 		Assert.True(Camera.main.GetComponent<KTCamera>().enabled);
 	}
