@@ -36,8 +36,9 @@ public class GameController : MonoBehaviour
 
 	void Update()
 	{
-		// A held joystick keeps sending its value, as the on-screen stick does every frame.
-		if (joystickValue != Vector2.zero)
+		// A held joystick keeps sending its value, as the on-screen stick does every frame; the
+		// game-over screen covers it.
+		if (joystickValue != Vector2.zero && player.State != Constants.PlayerState.kPlayerDead)
 		{
 			player.Move(joystickValue);
 		}
@@ -117,7 +118,10 @@ public class GameController : MonoBehaviour
 	public void MoveJoystick(Vector2 value)
 	{
 		joystickValue = value;
-		player.Move(value);
+		if (player.State != Constants.PlayerState.kPlayerDead)
+		{
+			player.Move(value);
+		}
 	}
 
 	public void StopJoystickMovement()

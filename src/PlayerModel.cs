@@ -13,21 +13,33 @@ public class PlayerModel : MonoBehaviour
 
 	public void Throw()
 	{
-		onThrow?.Invoke();
+		if (onThrow != null)
+		{
+			onThrow();
+		}
 	}
 
 	public void JumpComplete()
 	{
-		onJumpComplete?.Invoke();
+		if (onJumpComplete != null)
+		{
+			onJumpComplete();
+		}
 	}
 
 	public void AttackComplete()
 	{
-		onCompleteAttackComplete?.Invoke();
+		if (onCompleteAttackComplete != null)
+		{
+			onCompleteAttackComplete();
+		}
 	}
 
 	public void HowlComplete()
 	{
-		onHowlComplete?.Invoke();
+		if (onHowlComplete != null)
+		{
+			onHowlComplete();
+		}
 	}
 }

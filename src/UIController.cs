@@ -206,8 +206,7 @@ public class UIController : MonoBehaviour
 	
 	void IncreaseStamina()
 	{
-		// Stamina regenerates at 0.05 per second, so an empty bar refills in about twenty seconds;
-		// it may overshoot 1 by one frame's step.
+		// Stamina regenerates at 0.05 per second, so an empty bar refills in about twenty seconds.
 		if(gameMenuStaminaSlider.fillAmount < 1.0f)
 		{
 			gameMenuStaminaSlider.fillAmount += Time.deltaTime*0.05f;
@@ -1011,8 +1010,7 @@ public class UIController : MonoBehaviour
 		// Running drains at 0.15 per second, three times the regeneration rate in IncreaseStamina,
 		// which still runs every frame, so the net loss is 0.1 per second.
 		gameMenuStaminaSlider.fillAmount -= Time.deltaTime*0.15f;
-		// Returns false once the bar reaches zero so the caller can stop running; the value may
-		// dip below zero by one frame's step.
+		// Returns false once the bar reaches zero so the caller can stop running.
 		if(gameMenuStaminaSlider.fillAmount <= 0)
 		{
 			return false;

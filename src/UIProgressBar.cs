@@ -2,6 +2,12 @@ using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
 {
-	// Not clamped: UIController adds to it and lets it overshoot by a frame's step.
-	public float fillAmount;
+	float amount;
+
+	// As a fill image's amount, it stays within 0..1.
+	public float fillAmount
+	{
+		get { return amount; }
+		set { amount = Mathf.Clamp01(value); }
+	}
 }

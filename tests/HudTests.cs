@@ -131,13 +131,15 @@ public class HudTests
 		Play.Do("wait 1");
 		Assert.Equal(Constants.PlayerState.kPlayerRunning, Play.Player.State);
 		Assert.True(Play.Player.transform.position.z > 5);
-		float stamina = Play.UI.gameMenuStaminaSlider.fillAmount;
-		Assert.True(stamina < 0.95f);
+		Assert.True(Play.UI.gameMenuStaminaSlider.fillAmount < 0.95f);
 
+		// Held past empty, the bar stops at 0 and refills from there in about 20 s.
+		Play.Do("wait 14");
+		Assert.Equal(0, Play.UI.gameMenuStaminaSlider.fillAmount, 2);
 		Play.Do("call Player EndDoubleRun");
 		Play.Do("move 0 0");
-		Play.Do("wait 1");
-		Assert.True(Play.UI.gameMenuStaminaSlider.fillAmount > stamina);
+		Play.Do("wait 10");
+		Assert.Equal(0.5f, Play.UI.gameMenuStaminaSlider.fillAmount, 1);
 	}
 
 	[Fact]

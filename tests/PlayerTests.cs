@@ -100,7 +100,10 @@ public class PlayerTests
 		Assert.True(Play.Player.spawnPoints[0].IsUnlocked());
 		Play.Put(0, 140);
 		Play.Do("call Player Die");
+		Play.Do("move 0 3");
+		Play.Do("wait 1");
 		Assert.Equal(Constants.PlayerState.kPlayerDead, Play.Player.State);
+		Assert.Equal(140, Z, 1);
 		Play.Do("call GameController RestartGame");
 		Play.Do("frames 3");
 		Assert.Equal(60, Z, 1);
