@@ -134,6 +134,7 @@ public static class Program
 		s += "buttons: " + string.Join(", ", Live<Button>().Select(b => b.name + (b.interactable ? "" : " (off)"))) + "\n";
 		s += "bars: " + string.Join(", ", Live<KTSlider>().Select(b => b.name + " " + b.value.ToString("0.##") + "/" + b.maxValue)
 			.Concat(Live<UIProgressBar>().Select(b => b.name + " " + b.fillAmount.ToString("0.##")))) + "\n";
+		s += "enemies: " + string.Join(", ", Live<Enemy>().Select(e => e.name + " " + e.transform.position + " " + e.State)) + "\n";
 		foreach (Popup popup in Live<Popup>())
 		{
 			s += "popup: \"" + popup.messageText.text.Replace("\n", " ") + "\"\n";

@@ -309,6 +309,10 @@ public static class Scene
 		game.fadeInfadeOut = go.AddComponent<FadeInFadeOut>();
 		game.fadeInfadeOut.overlay = fadeOverlay;
 		game.enemyGenerator = go.AddComponent<EnemyGenerator>();
+		GameObject deer = Engine.NewPrefab("Deer");
+		deer.tag = "Enemy";
+		deer.layer = 9;
+		game.enemyGenerator.enemyPrefab = Beast(deer);
 		game.effectsHandler = go.AddComponent<EffectsHandler>();
 		game.effectsHandler.thunderEffect = Obj("Thunder", go.transform);
 		game.effectsHandler.thunderEffect.SetActive(false);
@@ -366,7 +370,11 @@ public static class Scene
 
 	static Enemy Beast(string name, Transform parent, float x, float z)
 	{
-		GameObject go = Obj(name, parent, x, 0, z, "Enemy", 9);
+		return Beast(Obj(name, parent, x, 0, z, "Enemy", 9));
+	}
+
+	static Enemy Beast(GameObject go)
+	{
 		Sphere(go, 1.5f, false).center = new Vector3(0, 1, 0);
 		Body(go, 1, false).isKinematic = true;
 		Anim(go, Clip("Dead", 1f));

@@ -161,6 +161,28 @@ public class WorldTests
 		}
 	}
 
+	[Fact]
+	public void Job28_EnemiesArePlacedWhereThePlayersTriggersAllowIt()
+	{
+		Play.Start();
+		Play.Put(0, 20);
+		Play.Do("wait 6");
+		Assert.Equal(2, Object.FindObjectsOfType<Enemy>().Length);
+		Play.Put(0, 80);
+		Play.Do("wait 6");
+		Assert.True(Object.FindObjectsOfType<Enemy>().Length > 2);
+
+		// After story 6 anywhere, but never in the cave.
+		Play.Start(() => PlayerPrefs.SetInt("StoryNumber", 7));
+		Play.Put(0, 44);
+		Play.Put(0, 47);
+		Play.Do("wait 6");
+		Assert.Equal(2, Object.FindObjectsOfType<Enemy>().Length);
+		Play.Put(0, 50);
+		Play.Do("wait 6");
+		Assert.True(Object.FindObjectsOfType<Enemy>().Length > 2);
+	}
+
 	static IEnumerator Then(IEnumerator wait, System.Action done)
 	{
 		yield return wait;
