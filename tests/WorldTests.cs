@@ -165,22 +165,21 @@ public class WorldTests
 	public void Job28_EnemiesArePlacedWhereThePlayersTriggersAllowIt()
 	{
 		Play.Start();
-		Play.Put(0, 20);
-		Play.Do("wait 6");
-		Assert.Equal(2, Object.FindObjectsOfType<Enemy>().Length);
-		Play.Put(0, 80);
-		Play.Do("wait 6");
-		Assert.True(Object.FindObjectsOfType<Enemy>().Length > 2);
+		Assert.Equal(2, EnemiesAfterWaitingAt(20));
+		Assert.True(EnemiesAfterWaitingAt(80) > 2);
 
 		// After story 6 anywhere, but never in the cave.
 		Play.Start(() => PlayerPrefs.SetInt("StoryNumber", 7));
 		Play.Put(0, 44);
-		Play.Put(0, 47);
+		Assert.Equal(2, EnemiesAfterWaitingAt(47));
+		Assert.True(EnemiesAfterWaitingAt(50) > 2);
+	}
+
+	static int EnemiesAfterWaitingAt(float z)
+	{
+		Play.Put(0, z);
 		Play.Do("wait 6");
-		Assert.Equal(2, Object.FindObjectsOfType<Enemy>().Length);
-		Play.Put(0, 50);
-		Play.Do("wait 6");
-		Assert.True(Object.FindObjectsOfType<Enemy>().Length > 2);
+		return Object.FindObjectsOfType<Enemy>().Length;
 	}
 
 	static IEnumerator Then(IEnumerator wait, System.Action done)
