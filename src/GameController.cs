@@ -36,11 +36,10 @@ public class GameController : MonoBehaviour
 
 	void Update()
 	{
-		// A held joystick keeps sending its value, as the on-screen stick does every frame; the
-		// game-over screen covers it.
-		if (joystickValue != Vector2.zero && player.State != Constants.PlayerState.kPlayerDead)
+		// A held joystick keeps sending its value, as the on-screen stick does every frame.
+		if (joystickValue != Vector2.zero)
 		{
-			player.Move(joystickValue);
+			PassOnJoystick(joystickValue);
 		}
 	}
 
@@ -118,6 +117,12 @@ public class GameController : MonoBehaviour
 	public void MoveJoystick(Vector2 value)
 	{
 		joystickValue = value;
+		PassOnJoystick(value);
+	}
+
+	// The game-over screen covers the joystick.
+	void PassOnJoystick(Vector2 value)
+	{
 		if (player.State != Constants.PlayerState.kPlayerDead)
 		{
 			player.Move(value);

@@ -17,7 +17,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg)
 		{
-			foreach (Action<T0> call in listeners.ToArray())
+			foreach (Action<T0> call in listeners)
 			{
 				call(arg);
 			}
