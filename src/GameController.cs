@@ -39,7 +39,7 @@ public class GameController : MonoBehaviour
 		// A held joystick keeps sending its value, as the on-screen stick does every frame.
 		if (joystickValue != Vector2.zero)
 		{
-			PassOnJoystick(joystickValue);
+			player.Move(joystickValue);
 		}
 	}
 
@@ -117,16 +117,7 @@ public class GameController : MonoBehaviour
 	public void MoveJoystick(Vector2 value)
 	{
 		joystickValue = value;
-		PassOnJoystick(value);
-	}
-
-	// The game-over screen covers the joystick.
-	void PassOnJoystick(Vector2 value)
-	{
-		if (player.State != Constants.PlayerState.kPlayerDead)
-		{
-			player.Move(value);
-		}
+		player.Move(value);
 	}
 
 	public void StopJoystickMovement()

@@ -128,7 +128,6 @@ public class KTPlayer : MonoBehaviour
         SetupAudioSources();
         rotationTargetEnemy = null;
         IncreaseDrag();
-        SetGroundedPos();
         int lvl = Controller.GetLevel();
         // Scale grows 1.25% per level above 1 and is capped at 1.2. Level 1 gives 1.0, level 9
         // gives 1.1, and level 17 or higher gives 1.2.
@@ -154,6 +153,7 @@ public class KTPlayer : MonoBehaviour
         // The serialized default is replaced by the model's actual resting height, so
         // SetGroundedPos returns the model to where it started.
         groundedModelYPos = model.transform.localPosition.y;
+        SetGroundedPos();
         // These calls run a fraction of a second after Start. Volume registration runs last, after
         // the material and tattoo are applied.
         Invoke("UpdateMaterial", 0.2f);
@@ -479,7 +479,10 @@ public class KTPlayer : MonoBehaviour
         {
             if (other.gameObject.GetComponent<EnemyEatTransform>())
             {
-                EatComplete(false, other.GetComponent<Enemy>());
+                if (!isPickingUpFood)
+                {
+                    EatComplete(false, other.GetComponent<Enemy>());
+                }
                 if (eatingEnemy != null)
                 {
                     if (!isPickingUpFood)
@@ -714,7 +717,8 @@ public class KTPlayer : MonoBehaviour
     private void SetState (Constants.PlayerState newState, bool isForcing = false)
     {
         if ((state != newState && state != Constants.PlayerState.kPlayerJumpingUp
-            && state != Constants.PlayerState.kPlayerJumpingDown && state != Constants.PlayerState.kPlayerAttacking
+            && state != Constants.PlayerState.kPlayerJumpingDown && state != Constants.PlayerState.kPlayerJumping
+            && state != Constants.PlayerState.kPlayerAttacking
              && state != Constants.PlayerState.kPlayerDead) || (isForcing && state != Constants.PlayerState.kPlayerDead)
         )
         {
@@ -993,8 +997,9 @@ public class KTPlayer : MonoBehaviour
 
     public void Move(Vector2 movingVal)
     {
-        // Ignored until the camera finishes its opening rotation, and while attacking or jumping.
-        if (isCameraRotationComplete && state != Constants.PlayerState.kPlayerAttacking && state != Constants.PlayerState.kPlayerJumping)
+        // Ignored until the camera finishes its opening rotation, and while attacking, jumping or dead.
+        if (isCameraRotationComplete && state != Constants.PlayerState.kPlayerAttacking && state != Constants.PlayerState.kPlayerJumping
+            && state != Constants.PlayerState.kPlayerDead)
         {
             movingVec = movingVal;
             float multiply = 1;
@@ -1450,7 +1455,7 @@ public class KTPlayer : MonoBehaviour
             {
                 helpState = Constants.HelpState.kHelpOn;
             }
-            else if (freeCount == 4)
+            else if (freeCount == familyMembers.Count)
             {
                 helpState = Constants.HelpState.kHelpNoFamily;
             }

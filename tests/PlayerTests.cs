@@ -135,6 +135,13 @@ public class PlayerTests
 		Play.Do("wait 7");
 		Assert.Equal(Constants.EnemyState.kEnemyDead, deer.State);
 		Assert.False(mate.IsHelping);
+
+		// A mate giving birth can't help.
+		Play.Put(0, 98);
+		Play.Do("call FamilyMember_1 StartBirth");
+		Play.Do("call GameController CallFamily");
+		Play.Do("frames 2");
+		Assert.Equal("No family member is free to help.", Play.UI.msgText.text);
 	}
 
 	[Fact]
