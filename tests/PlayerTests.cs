@@ -41,6 +41,7 @@ public class PlayerTests
 		Play.Do("call Player Jump");
 		Play.Do("frames 10");
 		Assert.True(Y > 0.1f);
+		Assert.Equal(Constants.PlayerState.kPlayerJumping, Play.Player.State);
 		float rising = body.velocity.y;
 		Play.Do("call Player Jump");
 		Assert.Equal(rising, body.velocity.y);
