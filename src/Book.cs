@@ -7,14 +7,14 @@ public class Book : MonoBehaviour
 	public	BookType type;
 	public  GameObject particleEffect;
 
-	Transform myTansform;
+	Transform myTransform;
 	Camera cutSceneCamera;
 	
 	float speed = 20; 
 	
 	void Start()
 	{
-		myTansform = transform;
+		myTransform = transform;
 		
 		// Delayed so the quest and save state are ready before checking; an already collected book
 		// removes itself and its guarding enemies.
@@ -44,7 +44,7 @@ public class Book : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		myTansform.Rotate(Vector3.up*Time.deltaTime*speed);
+		myTransform.Rotate(Vector3.up*Time.deltaTime*speed);
 	}
 	
 	void DestroySelf()

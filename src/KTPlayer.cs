@@ -844,11 +844,11 @@ public class KTPlayer : MonoBehaviour
         }
     }
 
-    private void PlayRunningSound (bool isSwimmping)
+    private void PlayRunningSound (bool isSwimming)
     {
         // The clip is swapped only when switching between land and water, and the volume is
         // re-read from the SFX setting. The same clip keeps playing uninterrupted.
-        if (isSwimmping && runningSource.clip == runningClip)
+        if (isSwimming && runningSource.clip == runningClip)
         {
             runningSource.Stop();
             if (Controller.GetSFXValue() == 0)
@@ -861,7 +861,7 @@ public class KTPlayer : MonoBehaviour
             }
             runningSource.clip = swimmingClip;
         }
-        else if (!isSwimmping && runningSource.clip == swimmingClip)
+        else if (!isSwimming && runningSource.clip == swimmingClip)
         {
             runningSource.Stop();
             if (Controller.GetSFXValue() == 0)
