@@ -15,7 +15,7 @@ public class FamilyController : MonoBehaviour
 	
 	public void ShowCub () 
 	{
-		GameObject cub = Instantiate(cubPrefab) as GameObject;
+		GameObject cub = Instantiate(cubPrefab);
 		cub.transform.localScale = cubPrefab.transform.localScale;
 		cub.transform.position = GameController.SharedController().player.transform.TransformPoint( new Vector3(-1f,0f,0f));
 		cub.transform.eulerAngles = GameController.SharedController().player.transform.eulerAngles;
@@ -37,7 +37,7 @@ public class FamilyController : MonoBehaviour
 			if (Controller.IsFamilyMemberUnlocked (i + 1)) {
 				// Family numbers run from 1, so slot i uses the starting point at index i;
 				// nonFriendsStartingPoints needs maxFamilyMembers entries.
-				FamilyMember familyMember = Instantiate (familyPrefab) as FamilyMember;
+				FamilyMember familyMember = Instantiate (familyPrefab);
 				familyMember.familyNumber = i + 1;
 				familyMember.transform.localScale = familyPrefab.transform.localScale;
 				familyMember.name = "FamilyMember_" + (i + 1);
@@ -60,12 +60,12 @@ public class FamilyController : MonoBehaviour
 	}
 	
 	private void CreateSittingCub() {
-		GameObject cubGo = Instantiate(cubPrefab) as GameObject;
+		GameObject cubGo = Instantiate(cubPrefab);
 		Cub cub = cubGo.GetComponent<Cub>();
 		cub.transform.localScale = cubPrefab.transform.localScale;
 		cub.Init();
 		
-		FamilyMember familyMember = Instantiate (familyPrefab) as FamilyMember;
+		FamilyMember familyMember = Instantiate (familyPrefab);
 		familyMember.familyNumber = 4;
 		// The cub is the family prefab at half its scale.
 		familyMember.transform.localScale = familyPrefab.transform.localScale * .5f;
@@ -74,7 +74,7 @@ public class FamilyController : MonoBehaviour
 	
 	private void CreateFollowingCub() {
 		int familyNumber = 4;
-		FamilyMember familyMember = Instantiate (familyPrefab) as FamilyMember;
+		FamilyMember familyMember = Instantiate (familyPrefab);
 		familyMember.familyNumber = familyNumber;
 		familyMember.transform.localScale = familyPrefab.transform.localScale * .5f;
 		familyMember.name = "FamilyMember_" + (familyNumber);

@@ -76,7 +76,7 @@ public class FamilyInteraction : MonoBehaviour
 	private void CheckForQuestCompletion () {
 		if (GetComponent<MiniQuest> ()) {
 			GetComponent<MiniQuest>().CompleteMiniQuest();
-		} else if (myTransform.parent && myTransform.parent.GetComponent<RunTimeQuest>() && myTransform.parent.GetComponent<RunTimeQuest>()) {
+		} else if (myTransform.parent && myTransform.parent.GetComponent<RunTimeQuest>()) {
 			myTransform.parent.GetComponent<RunTimeQuest>().CompleteActionQuest();
 		}
 	}

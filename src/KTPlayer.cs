@@ -139,11 +139,6 @@ public class KTPlayer : MonoBehaviour
         myTransform.localScale = Vector3.one * myScale;
         // Camera follow speed scales with body size. A scale of 1.2 gives a camera speed of 4.8.
         Camera.main.GetComponent<CameraLookAt>().SetSpeed(myScale * 4f);
-        int levelForDamage = lvl;
-        if (levelForDamage > 30)
-        {
-            levelForDamage = 30;
-        }
         UpdateDamageValue();
         if (damageValue > 200)
         {
@@ -598,7 +593,7 @@ public class KTPlayer : MonoBehaviour
     {
         // Each call adds a new AudioSource component to this object. Die relies on this and
         // destroys its one-shot source after the clip ends.
-        AudioSource source = base.gameObject.AddComponent<AudioSource>();
+        AudioSource source = gameObject.AddComponent<AudioSource>();
         source.clip = clip;
         source.playOnAwake = false;
         source.loop = loop;
@@ -804,7 +799,7 @@ public class KTPlayer : MonoBehaviour
         Ray slopeRay = new Ray(myCollider.bounds.center, Vector3.down);
         // The ray reaches twice the collider's half height, so it measures one full body height
         // down from the centre.
-        if (Physics.Raycast(slopeRay, out slopeHit, (myCollider.bounds.extents.y * 2), (int)terrainLayer))
+        if (Physics.Raycast(slopeRay, out slopeHit, (myCollider.bounds.extents.y * 2), terrainLayer))
         {
             if (slopeHit.transform.tag.Equals("Terrain"))
             {
@@ -905,7 +900,7 @@ public class KTPlayer : MonoBehaviour
 		// Unsubscribed first so each throw event releases exactly one ball and a later throw does
 		// not fire twice.
 		model.GetComponent<PlayerModel>().onThrow -= ReleaseBall;
-		MagicBall ball = Instantiate (fireballPrefab) as MagicBall;
+		MagicBall ball = Instantiate (fireballPrefab);
 		ball.transform.parent = throwHandTransform;
 		ball.transform.localPosition = new Vector3 (0, 0, 0);
 		ball.Throw (myTransform, damageValue, 1000);
@@ -915,7 +910,7 @@ public class KTPlayer : MonoBehaviour
     private void ReleaseIceBall()
     {
         model.GetComponent<PlayerModel>().onThrow -= ReleaseIceBall;
-        MagicBall ball = Instantiate(iceballPrefab) as MagicBall;
+        MagicBall ball = Instantiate(iceballPrefab);
         ball.transform.parent = throwHandTransform;
         ball.transform.localPosition = new Vector3(0, 0, 0);
         ball.Throw(myTransform, damageValue, 1000);
@@ -1131,8 +1126,7 @@ public class KTPlayer : MonoBehaviour
 					Enemy enemy = colliders[i].gameObject.GetComponent<Enemy>();
 					if (enemy.State != Constants.EnemyState.kEnemyDead)
 					{
-						int k = damageValue;
-						enemy.ApplyDamage(k);
+						enemy.ApplyDamage(damageValue);
 					}
 				}
 			}
