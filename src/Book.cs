@@ -112,7 +112,7 @@ public class Book : MonoBehaviour
 			cutSceneCamera.gameObject.SetActive(true);	
 			// The camera sits about one unit above and in front of the book, looking at it, for
 			// two seconds before the book is removed.
-			cutSceneCamera.transform.position = transform.TransformPoint(Vector3.forward + new Vector3(0,1,0));
+			cutSceneCamera.transform.position = transform.TransformPoint(Vector3.forward + Vector3.up);
 			cutSceneCamera.transform.LookAt(transform);		
 			
 			Invoke("DestroySelf",2);

@@ -902,7 +902,7 @@ public class KTPlayer : MonoBehaviour
 		model.GetComponent<PlayerModel>().onThrow -= ReleaseBall;
 		MagicBall ball = Instantiate (fireballPrefab);
 		ball.transform.parent = throwHandTransform;
-		ball.transform.localPosition = new Vector3 (0, 0, 0);
+		ball.transform.localPosition = Vector3.zero;
 		ball.Throw (myTransform, damageValue, 1000);
 		StartCoroutine (GoToIdle (0.001f, true));
 	}
@@ -912,7 +912,7 @@ public class KTPlayer : MonoBehaviour
         model.GetComponent<PlayerModel>().onThrow -= ReleaseIceBall;
         MagicBall ball = Instantiate(iceballPrefab);
         ball.transform.parent = throwHandTransform;
-        ball.transform.localPosition = new Vector3(0, 0, 0);
+        ball.transform.localPosition = Vector3.zero;
         ball.Throw(myTransform, damageValue, 1000);
         StartCoroutine(GoToIdle(0.001f, true));
     }
