@@ -4,7 +4,7 @@ using Xunit;
 public class HudTests
 {
 	[Fact]
-	public void Job07_WaterAndHungerDrainWarnAndEndTheGame()
+	public void WaterAndHungerDrainWarnAndEndTheGame()
 	{
 		Play.Start();
 		KTSlider water = Play.UI.waterSlider;
@@ -31,7 +31,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Job08_DrinkingAtTheWaterRefillsIt()
+	public void DrinkingAtTheWaterRefillsIt()
 	{
 		Play.Start();
 		Play.Put(0, 130);
@@ -46,7 +46,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Job09_AKilledEnemyIsEatenByHoldingTheButton()
+	public void AKilledEnemyIsEatenByHoldingTheButton()
 	{
 		Play.Start();
 		Play.UI.hungerSlider.DecrementSliderValue(0.5f);
@@ -88,7 +88,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Job10_SpellsSpendChargesAndHitEnemies()
+	public void SpellsSpendChargesAndHitEnemies()
 	{
 		Play.Start(() =>
 		{
@@ -123,7 +123,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Job11_DoubleRunDrainsStaminaThatComesBack()
+	public void DoubleRunDrainsStaminaThatComesBack()
 	{
 		Play.Start();
 		Play.Do("call Player StartDoubleRun");
@@ -143,7 +143,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void Job12_CollectedPointsMoveTheLevelTextsAndBar()
+	public void CollectedPointsMoveTheLevelTextsAndBar()
 	{
 		Play.Start(() => Controller.UpdateCurrency(2000));
 		Play.Put(0, 24);

@@ -5,7 +5,7 @@ using Xunit;
 public class MenuTests
 {
 	[Fact]
-	public void Job01_ProfileShowsNameLevelPointsFriendsAndBosses()
+	public void ProfileShowsNameLevelPointsFriendsAndBosses()
 	{
 		Play.Start(() =>
 		{
@@ -26,7 +26,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job02_RenameSavesANameAndIgnoresAnEmptyOne()
+	public void RenameSavesANameAndIgnoresAnEmptyOne()
 	{
 		Play.Start();
 		Play.Do("set nameField Rex");
@@ -35,7 +35,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job03_UpgradesCostTheirPriceUpToLevelTen()
+	public void UpgradesCostTheirPriceUpToLevelTen()
 	{
 		Play.Start(() => Controller.UpdateCurrency(1000));
 		Play.Do("call UI UpgradeStength");
@@ -60,7 +60,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job04_MagicShopAddsChargesAndCraftingEnablesTheButton()
+	public void MagicShopAddsChargesAndCraftingEnablesTheButton()
 	{
 		Play.Start(() => Controller.UpdateCurrency(6000));
 		Play.Do("call UI PurchaseFireball");
@@ -83,7 +83,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job05_SoundSettingsShowPercentSaveAndReachThePlayer()
+	public void SoundSettingsShowPercentSaveAndReachThePlayer()
 	{
 		Play.Start();
 		Play.Do("set musicSlider 0.5");
@@ -104,7 +104,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job06_RewardedVideoPaysAndRaisesTheNextReward()
+	public void RewardedVideoPaysAndRaisesTheNextReward()
 	{
 		Play.Start();
 		Play.Do("call UI ShowRewardedVideo");

@@ -14,7 +14,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job13_TheJoystickMovesTheLeopardOnceTheSweepIsDone()
+	public void TheJoystickMovesTheLeopardOnceTheSweepIsDone()
 	{
 		Play.Start(null, false);
 		Play.Do("move 0 3");
@@ -34,7 +34,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job14_JumpOnlyFromTheGround()
+	public void JumpOnlyFromTheGround()
 	{
 		Play.Start();
 		Rigidbody body = Play.Player.GetComponent<Rigidbody>();
@@ -64,7 +64,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job15_AttackHitsEveryLivingEnemyInReachAndAlternates()
+	public void AttackHitsEveryLivingEnemyInReachAndAlternates()
 	{
 		Play.Start();
 		Enemy near = Play.Find<Enemy>("Enemy1");
@@ -94,7 +94,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job16_DeathRespawnsAtTheNearestUnlockedSpawnPoint()
+	public void DeathRespawnsAtTheNearestUnlockedSpawnPoint()
 	{
 		Play.Start();
 		Play.Put(0, 60);
@@ -118,7 +118,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job17_CallingTheFamilyGivesAMessageAndSendsThemToBite()
+	public void CallingTheFamilyGivesAMessageAndSendsThemToBite()
 	{
 		Play.Start(() => Controller.MakeFamilyFriend(1));
 		FamilyMember mate = Play.Find<FamilyMember>("FamilyMember_1");
@@ -146,7 +146,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job18_TouchingThingsInTheWorld()
+	public void TouchingThingsInTheWorld()
 	{
 		Play.Start();
 		Play.Put(0, 8);
@@ -170,7 +170,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job19_HighFlyAndSwim()
+	public void HighFlyAndSwim()
 	{
 		Play.Start();
 		Play.Do("move 0 5");

@@ -6,7 +6,7 @@ using Xunit;
 public class WorldTests
 {
 	[Fact]
-	public void Job20_ABookIsSavedShownAndGoneOnTheNextLoad()
+	public void ABookIsSavedShownAndGoneOnTheNextLoad()
 	{
 		Play.Start();
 		Play.Put(0, 104);
@@ -26,7 +26,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job21_TheBookListShowsSavedBooks()
+	public void TheBookListShowsSavedBooks()
 	{
 		Play.Start(() => Controller.UnlockBook(BookType.kBlue));
 		Play.Do("call BookList SetActive true");
@@ -35,7 +35,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job22_TheFamilyIsMadeFromTheSave()
+	public void TheFamilyIsMadeFromTheSave()
 	{
 		Play.Start(() => Controller.MakeFamilyFriend(2));
 		FamilyMember friend = Play.Find<FamilyMember>("FamilyMember_2");
@@ -52,7 +52,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job23_AWildLeopardComesAndJoins()
+	public void AWildLeopardComesAndJoins()
 	{
 		Play.Start();
 		FamilyMember wild = Play.Find<FamilyMember>("FamilyMember_1");
@@ -72,7 +72,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job24_TheCubIsBornAndThePlayerBecomesIt()
+	public void TheCubIsBornAndThePlayerBecomesIt()
 	{
 		Play.Start(() => Controller.MakeFamilyFriend(1));
 		Play.Do("call FamilyMember_1 StartBirth");
@@ -94,7 +94,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job25_CubInitSitsItBehindThePlayerDressedFromSlotFour()
+	public void CubInitSitsItBehindThePlayerDressedFromSlotFour()
 	{
 		Play.Start(() =>
 		{
@@ -112,7 +112,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job26_TheFireZoneAttacksWhileThePlayerIsInside()
+	public void TheFireZoneAttacksWhileThePlayerIsInside()
 	{
 		Play.Start();
 		Play.Put(0, 175);
@@ -130,7 +130,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job27_Helpers()
+	public void Helpers()
 	{
 		Play.Start(() => Controller.UnlockBook(BookType.kGreen));
 		Animator animator = Play.Player.model.GetComponent<Animator>();
@@ -162,7 +162,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void Job28_EnemiesArePlacedWhereThePlayersTriggersAllowIt()
+	public void EnemiesArePlacedWhereThePlayersTriggersAllowIt()
 	{
 		Play.Start();
 		Assert.Equal(2, EnemiesAfterWaitingAt(20));
