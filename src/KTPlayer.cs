@@ -1400,24 +1400,24 @@ public class KTPlayer : MonoBehaviour
         {
             helpState = Constants.HelpState.kHelpOn;
             float[] xPos = new float[familyMembers.Count];
-            Vector3[] yPos = new Vector3[familyMembers.Count];
+            Vector3[] helpOffsets = new Vector3[familyMembers.Count];
 			// The first four members get a left, forward, right and back slot. Any further member
 			// keeps Vector3.zero.
-			if (yPos.Length > 0)
+			if (helpOffsets.Length > 0)
 			{
-				yPos[0] = Vector3.left;
+				helpOffsets[0] = Vector3.left;
 			}
-			if (yPos.Length > 1)
+			if (helpOffsets.Length > 1)
 			{
-				yPos[1] = Vector3.forward;
+				helpOffsets[1] = Vector3.forward;
 			}
-			if (yPos.Length > 2)
+			if (helpOffsets.Length > 2)
 			{
-				yPos[2] = Vector3.right;
+				helpOffsets[2] = Vector3.right;
 			}
-			if (yPos.Length > 3)
+			if (helpOffsets.Length > 3)
 			{
-				yPos[3] = Vector3.back;
+				helpOffsets[3] = Vector3.back;
 			}
             float xStart = -3;
             // The positions start at -3 and step by 1.5, with an extra gap after the first half.
@@ -1435,7 +1435,7 @@ public class KTPlayer : MonoBehaviour
             bool isHelping = false;
             for (int i = 0; i < familyMembers.Count; i++)
             {
-                bool result = familyMembers[i].Help(1.0f, yPos[i], enemy.transform);
+                bool result = familyMembers[i].Help(1.0f, helpOffsets[i], enemy.transform);
                 if (!result)
                 {
                     freeCount++;
