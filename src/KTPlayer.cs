@@ -1162,9 +1162,9 @@ public class KTPlayer : MonoBehaviour
                 model.transform.localPosition = new Vector3(model.transform.localPosition.x, deathModelYPos, model.transform.localPosition.z);
             }
             // A temporary source plays the death clip and is removed when the clip ends.
-            AudioSource a = GetAudioSource(deathClip, Controller.GetSFXValue());
-            a.Play();
-            Destroy(a, a.clip.length);
+            AudioSource deathSource = GetAudioSource(deathClip, Controller.GetSFXValue());
+            deathSource.Play();
+            Destroy(deathSource, deathSource.clip.length);
             isDrinking = false;
             // Cancelling first keeps a repeated call from queueing two recalls. The random-sound
             // loop stops for good.
